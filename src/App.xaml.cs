@@ -1,0 +1,58 @@
+/*
+ * Sets an application-wide es-DO culture with a day-first short date format and turns every
+ * unhandled UI-thread exception into a message box instead of a crash. ExceptionOdin shows its
+ * message as a warning, the content of a Refit ApiException is read as a Validation body, and
+ * anything else gets a generic error text.
+ */
+using System;
+using System.Globalization;
+using System.Text.Json;
+using System.Threading;
+using System.Windows;
+using System.Windows.Threading;
+using Odin.Core.dto_s;
+using Odin.Core.Exceptions;
+using Refit;
+
+namespace SybeNix
+{
+    public partial class App : Application
+    {
+        public App()
+        {
+            CultureInfo cultura = new CultureInfo("es-DO");
+            cultura.DateTimeFormat.ShortDatePattern = "dd/MM/yyyy";
+            Thread.CurrentThread.CurrentCulture = cultura;
+            Thread.CurrentThread.CurrentUICulture = cultura;
+            // The default culture values also cover threads created later, not only the current
+            // one.
+            CultureInfo.DefaultThreadCurrentCulture = cultura;
+            CultureInfo.DefaultThreadCurrentUICulture = cultura;
+            DispatcherUnhandledException += App_DispatcherUnhandledException;
+        }
+
+        private void App_DispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
+        {
+            Type tipo = e.Exception.GetType();
+            JsonSerializerOptions opciones = new JsonSerializerOptions { PropertyNameCaseInsensitive = true };
+            // Matches the exact runtime type, so subclasses of these exceptions fall through to
+            // the generic branch.
+            if (tipo == typeof(ExceptionOdin))
+            {
+                MessageBox.Show(e.Exception.Message ?? "", "Advertencia", MessageBoxButton.OK, MessageBoxImage.Information);
+            }
+            else if (tipo == typeof(ApiException))
+            {
+                Validation validacion = JsonSerializer.Deserialize<Validation>(((ApiException)e.Exception).Content, opciones);
+                MessageBox.Show(validacion.Message + " " + validacion.Details, validacion.Title, MessageBoxButton.OK, MessageBoxImage.Error);
+            }
+            else
+            {
+                Exception ex = e.Exception;
+                MessageBox.Show("Ha ocurrido un error: " + ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+            }
+            // Marking the exception as handled keeps the application running after the message.
+            e.Handled = true;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System.Windows;
+
+namespace SybeNix.Views
+{
+    public partial class RegistroDePrestamos : Window
+    {
+
+    }
+}
