@@ -172,7 +172,7 @@ namespace SybeNix
 
         private void BtnReporteCobro_Click(object sender, RoutedEventArgs e)
         {
-            Window form = new Reporte() { Owner = this };
+            Window form = new SybeNix.Views.Cobro.MesCobroWindow() { Owner = this };
             form.Show();
             form.Activate();
         }

@@ -2,7 +2,6 @@
  * A report class whose bands, labels, pIdCliente parameter and SQL data source are bound from an
  * embedded layout resource.
  */
-using DevExpress.DataAccess.ConnectionParameters;
 using DevExpress.DataAccess.Sql;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.Parameters;

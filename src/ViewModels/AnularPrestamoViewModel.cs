@@ -5,7 +5,6 @@ using Odin.Core.Entities;
 using Odin.Core.Metodos;
 using SybeNix.Utilities;
 using SybeNix.Views;
-using SybeNix.Views.MSSHelpers;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows;

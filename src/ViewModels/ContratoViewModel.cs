@@ -3,7 +3,6 @@ using Odin.Core.Entities;
 using Odin.Core.Exceptions;
 using Odin.Core.Filters;
 using Odin.Core.Response;
-using Odin.Core.Entities.dto;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

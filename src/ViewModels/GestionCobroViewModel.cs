@@ -482,7 +482,7 @@ namespace SybeNix.ViewModels
                     IdCuota = CuotaSeleccionada.CuotaNo,
                     FechaCompromisoPago = FechaCompromisoPago.Date,
                     MontoCompromiso = MontoCompromiso,
-                    UsuarioRegistro = Odin.Core.Global.Usuario?.CodUsuario,
+                    UsuarioRegistro = Odin.Core.Global.Usuario.CodUsuario,
                     CanalContacto = CanalContacto,
                     TelefonoContacto = TelefonoContacto,
                     Resultado = Resultado,

@@ -10,6 +10,7 @@ using System.Net.Http;
 using System.Windows;
 using Odin.Core.Metodos;
 using SybeNix.Views.Oposicion;
+using Oposicion = Odin.Core.Entities.Oposicion;
 using static Odin.Core.Metodos.MetodosGenerales;
 
 

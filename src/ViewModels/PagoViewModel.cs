@@ -194,11 +194,11 @@ namespace SybeNix.ViewModels
                     .FirstOrDefault();
 
                 // On a partly paid instalment, the amount left is interest plus capital minus what
-                // was paid. For example, 500 + 1500 - 800 = 1200. If nothing has been paid, the
+                // was paid. For example, 500 + 1000 - 800 = 700. If nothing has been paid, the
                 // full Cuota is shown.
                 Cuota = (cuotaPorPagar!.MontoPago > 0 ?
                     (
-                        (cuotaPorPagar.MontoInteres + cuotaPorPagar.Capital) - cuotaPorPagar.MontoPago
+                        (cuotaPorPagar.MontoInteres + cuotaPorPagar.CapitalCuota) - cuotaPorPagar.MontoPago
                     ) : cuotaPorPagar.Cuota);
             });
         }

@@ -5,10 +5,8 @@ using MahApps.Metro.Controls;
 using Newtonsoft.Json;
 using Odin.Core.Exceptions;
 using Odin.Core.Global;
-using SybeNix.Helpers;
 using SybeNix.ViewModels;
 using Refit;
-using SybeNix.Services;
 
 namespace SybeNix.Views
 {

@@ -5,7 +5,6 @@ using Odin.Core.Exceptions;
 using SybeNix.Views.Filters;
 using SybeNix.Views.Prestamo;
 using System.Windows.Controls;
-using Odin.Core.Enums;
 
 namespace SybeNix.Views
 {
@@ -60,6 +59,11 @@ namespace SybeNix.Views
             AnularPrestamoView modal = new(Instance.EncPrestamoSelected);
             modal.Show();
         }
+        private void btnFiltrar_Click(object sender, RoutedEventArgs e)
+        {
+            MostrarFiltro();
+        }
+
         public void MostrarFiltro() {
             PrestamoFilterView prestamoFilterView = new()
             {

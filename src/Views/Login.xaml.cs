@@ -38,6 +38,12 @@ namespace SybeNix.Views
             this.Close();
         }
         #region Events
+        private async void btnIniciarSesion_Click(object sender, RoutedEventArgs e)
+        {
+            await Instance.IniciarSesion();
+            IrAPantallaPrincipal();
+        }
+
 
 
 

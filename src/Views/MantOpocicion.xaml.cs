@@ -1,18 +1,15 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using SybeNix.Extensions;
-using SybeNix.Utilities.ReporteUtil;
 using SybeNix.ViewModels;
 using SybeNix.Views.Levantamiento;
 
 
 using MahApps.Metro.Controls;
-using MahApps.Metro.Controls.Dialogs;
 using SybeNix.Views;
 
 using Odin.Core.Entities;
-using static SybeNix.Utilities.ReporteUtil.ImpresionReporte;
+using static SybeNix.ImpresionReporte;
 
 namespace SybeNix.Views
 {

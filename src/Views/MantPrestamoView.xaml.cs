@@ -12,9 +12,8 @@ using System.Windows.Controls;
 using MahApps.Metro.Controls;
 using Odin.Core.Metodos;
 using Odin.Core.Response;
-using SybeNix.Utilities.ReporteUtil;
 
-using static SybeNix.Utilities.ReporteUtil.ImpresionReporte;
+using static SybeNix.ImpresionReporte;
 
 namespace SybeNix.Views
 {
@@ -235,7 +234,7 @@ namespace SybeNix.Views
                     IdCuota = cuotaSeleccionada.IdCuota,
                     FechaCompromisoPago = cuotaSeleccionada.Fecha.Date,
                     MontoCompromiso = montoFaltante,
-                    UsuarioRegistro = Global.Usuario?.CodUsuario,
+                    UsuarioRegistro = Odin.Core.Global.Usuario.CodUsuario,
                     CanalContacto = "WHATSAPP",
                     TelefonoContacto = numeroDestino,
                     Resultado = envioExitoso ? "ENVIADO" : "ERROR_ENVIO",

@@ -1,3 +1,5 @@
+using System.Windows;
+using System.Windows.Interop;
 using SybeNix.Utilities;
 using MahApps.Metro.Controls;
 using DevExpress.Xpf.Core;
@@ -16,6 +18,20 @@ namespace SybeNix.Views
         {
             InitializeComponent();
             DataContext = new TablaPrestamoViewModel(encPrestamo, persona, tipoPrestamo);
+        }
+
+        /// <summary>Shown as the save's review dialog, accepting answers true; shown alone, it closes.</summary>
+        private void btnAceptar_Click(object sender, RoutedEventArgs e)
+        {
+            if (ComponentDispatcher.IsThreadModal)
+                DialogResult = true;
+            else
+                Close();
+        }
+
+        private void btnCancelar_Click(object sender, RoutedEventArgs e)
+        {
+            Close();
         }
     }
 }

@@ -1,4 +1,5 @@
 using MahApps.Metro.Controls;
+using Odin.Core.Entities;
 using SybeNix.ViewModels.Filters;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -1,16 +1,12 @@
 using AsyncAwaitBestPractices;
-using DevExpress.Data.Extensions;
 using MahApps.Metro.Controls;
 using MaterialDesignThemes.Wpf;
 using Newtonsoft.Json;
 using Odin.Core.Entities;
-using Odin.Core.Enums;
 using Odin.Core.Metodos;
-using Odin.Core.Tables;
 using SybeNix.Models;
 using SybeNix.Utilities;
 using SybeNix.ViewModels;
-using SybeNix.Views.ModalWindow;
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -1,27 +1,17 @@
 using System.Security.Cryptography;
 using System.Windows;
 using System.Windows.Controls;
-using DevExpress.DataAccess.ConnectionParameters;
 using DevExpress.DataAccess.Sql;
-using DevExpress.Office.History;
-using DevExpress.Xpo.DB;
 using MahApps.Metro.Controls;
 using MaterialDesignThemes.Wpf;
 using Newtonsoft.Json;
 using SybeNix.ViewModels;
 using SybeNix.Views.Prestamo;
-using SybeNix.Views.Reports;
 using Refit;
 using Odin.Core;
 using Odin.Core.Entities;
-using Odin.Core.Entities.DTOs;
-using Odin.Core.Entities.DTOs.CompletePrestamoDTO;
-using Odin.Core.Enums;
 using Odin.Core.Exceptions;
 using Odin.Core.Global;
-using SybeNix.Helpers;
-using SybeNix.Services;
-using SybeNix.Views.Reports.ReportPreviews;
 
 namespace SybeNix.Views
 {
