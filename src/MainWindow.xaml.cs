@@ -93,7 +93,7 @@ namespace SybeNix
                 // Show returns at once, so Msj is set only while the window is created and shown;
                 // the finally block clears it even when creation throws.
                 Instace.Msj = "Abriendo...";
-                txtNombreForm.Text = (string)BtnRegistroCliente.ToolTip;
+                txtNombreForm.Text = (string)BtnRegistro.ToolTip;
                 RegistroDePrestamos form = new RegistroDePrestamos() { Owner = this };
                 form.Show();
                 form.Activate();
@@ -166,6 +166,13 @@ namespace SybeNix
         private void BtnGestionCobro_Click(object sender, RoutedEventArgs e)
         {
             Window form = new SybeNix.Views.Cobro.GestionCobroWindow() { Owner = this };
+            form.Show();
+            form.Activate();
+        }
+
+        private void BtnPrestamosAtrasados_Click(object sender, RoutedEventArgs e)
+        {
+            Window form = new SybeNix.Views.Cobro.PrestamosAtrasadosWindow() { Owner = this };
             form.Show();
             form.Activate();
         }
