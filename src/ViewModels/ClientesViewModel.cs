@@ -10,6 +10,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using SybeNix.Views;
+using SybeNix.Views.RegistroCliente;
 using System.Windows.Controls;
 using Odin.Core.Metodos;
 
@@ -242,8 +243,13 @@ namespace SybeNix.ViewModels
             EstadoCivil = new List<GenericList> { new GenericList { Descripcion = "SOLTERO", Indice = 1}, new GenericList { Descripcion = "CASADO", Indice = 2}, new GenericList { Descripcion = "VIUDO", Indice = 3}, new GenericList { Descripcion = "SOLTERA", Indice = 3}, new GenericList { Descripcion = "CASADA", Indice = 3}, new GenericList { Descripcion = "VIUDA", Indice = 3} };
         }
 
+        /// <summary>
+        /// Opens the MINERD payroll lookup, which fills Persona with the client it finds.
+        /// </summary>
         private async Task AgregarCliente()
         {
+            await Task.Delay(1);
+            new AgregarClienteView(this).ShowDialog();
         }
 
         private async Task AbrirConsulta()
