@@ -125,6 +125,10 @@ namespace Odin.Core.Entities
         public string Letra { get; set; }
         public int IdTipoPago { get; set; }
         public decimal? Monto { get; set; }
+        /// <summary>The change given back when the amount passed what the loan owed.</summary>
+        public decimal Devuelta { get; set; }
+        /// <summary>The first installment the payment went to.</summary>
+        public int IdCuota { get; set; }
         public DateTime? Fecha { get; set; }
         public string Usuario { get; set; }
         public bool Estado { get; set; }

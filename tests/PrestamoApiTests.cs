@@ -68,6 +68,7 @@ public class PrestamoApiTests
         Assert.NotNull(respuesta.EncPrestamo.Persona.Cedula);
         var pago = respuesta.Pagos.First();
         Assert.Equal(2000m, pago.Monto);
+        Assert.Equal(1, pago.IdCuota);
 
         // As AnularPagoViewModel reads it back before voiding.
         var leido = (await prestamos.GetPAgos(new PagoFilter { AplicarFiltro = true, IdPago = pago.IdPago.ToString() })).Data.Single();
@@ -86,16 +87,17 @@ public class PrestamoApiTests
     }
 
     [Fact]
-    public async Task Pay_RefusesZeroOrMoreThanTheBalance_AndConcludesTheLoanWhenAllIsPaid()
+    public async Task Pay_RefusesZero_AndConcludesTheLoanWhenAllIsPaid_GivingTheChange()
     {
         var prestamos = await Api.Prestamos();
         var prestamo = await PrestamoGuardado(await Api.NuevoCliente());
         PagoDto Pago(decimal monto) => new() { EncPrestamo = prestamo, TipoPago = new TipoPago { IdTipoPago = 1 }, Pago = new Pago { Monto = monto } };
 
         Assert.Equal(400, (int)(await Assert.ThrowsAsync<ApiException>(() => prestamos.ProcesarPago(Pago(0)))).StatusCode);
-        Assert.Equal(400, (int)(await Assert.ThrowsAsync<ApiException>(() => prestamos.ProcesarPago(Pago(15000.01m)))).StatusCode);
 
-        var saldado = (await prestamos.ProcesarPago(Pago(15000m))).Data.EncPrestamo;
+        var respuesta = (await prestamos.ProcesarPago(Pago(15200m))).Data;
+        Assert.Equal(200m, respuesta.Pagos[0].Devuelta);
+        var saldado = respuesta.EncPrestamo;
         Assert.NotNull(saldado.FechaConclusion);
         Assert.Empty((await prestamos.GetPrestamosActivos(saldado.Persona)).Data);
         await Assert.ThrowsAsync<ApiException>(() => prestamos.ProcesarPago(Pago(1)));

@@ -295,7 +295,8 @@ namespace OdinApi
 
         /// <summary>
         /// Applies the amount to the loan's unpaid installments, oldest first; an installment is
-        /// paid once its amount is covered, and the loan concludes once all are.
+        /// paid once its amount is covered, and the loan concludes once all are. What passes the
+        /// balance is the change (Devuelta).
         /// </summary>
         public PagoResponseDto ProcesarPago(PagoDto pagoDto)
         {
@@ -306,8 +307,6 @@ namespace OdinApi
             if (!prestamo.Estado || prestamo.FechaConclusion != null)
                 throw Invalido("Pagos", "El préstamo está anulado o saldado.");
             var pendientes = prestamo.DetPrestamo.Where(c => !c.Pagada).OrderBy(c => c.IdCuota).ToList();
-            if (monto > pendientes.Sum(c => c.Cuota - c.MontoPago))
-                throw Invalido("Pagos", "El monto excede el balance pendiente del préstamo.");
 
             var pago = pagoDto.Pago;
             pago.IdPago = Datos.Pagos.Select(p => p.IdPago).DefaultIfEmpty().Max() + 1;
@@ -328,6 +327,8 @@ namespace OdinApi
                 aplicado.Add((cuota.IdCuota, parte));
             }
             _aplicaciones[pago.IdPago] = aplicado;
+            pago.IdCuota = aplicado[0].Item1;
+            pago.Devuelta = monto;
             if (prestamo.DetPrestamo.All(c => c.Pagada))
                 prestamo.FechaConclusion = pago.Fecha;
             Datos.Pagos.Add(pago);

@@ -78,12 +78,14 @@ namespace DevExpress.XtraReports.UI
         public List<XRControl> Controls { get; } = new List<XRControl>();
         public ExportOptions ExportOptions { get; } = new ExportOptions();
         public List<string> Pages { get; } = new List<string>();
+        /// <summary>The layout's own name, shown when the caller gives the report none.</summary>
+        public string LayoutName { get; private set; }
 
         /// <summary>Reads the layout's parameters, fields and subreports; a missing file throws.</summary>
         public void LoadLayout(string path)
         {
             XElement root = XDocument.Load(path.Replace('\\', Path.DirectorySeparatorChar)).Root;
-            Name = (string)root.Attribute("Name");
+            LayoutName = (string)root.Attribute("Name");
             foreach (XElement parametro in root.Elements("Parameter"))
                 Parameters.Add(new Parameter { Name = (string)parametro.Attribute("Name") });
             Fields.AddRange(root.Elements("Field").Select(e => (string)e.Attribute("Name")));
@@ -110,8 +112,9 @@ namespace DevExpress.XtraReports.UI
         public string Render()
         {
             var texto = new StringBuilder();
-            texto.AppendLine(DisplayName ?? Name);
-            foreach (Parameter parametro in Parameters)
+            texto.AppendLine(DisplayName ?? Name ?? LayoutName);
+            // A parameter the caller passes again after the layout declared it shows once, with the caller's value.
+            foreach (Parameter parametro in Parameters.GroupBy(p => p.Name).Select(g => g.Last()))
                 texto.AppendLine($"{parametro.Name}: {parametro.Value}");
             AppendRows(texto, DataSource, Fields);
             foreach (XRSubreport sub in Controls.OfType<XRSubreport>().Where(s => s.ReportSource != null))
@@ -217,7 +220,7 @@ namespace DevExpress.Xpf.Printing
             new Window
             {
                 Owner = owner,
-                Title = report.DisplayName ?? report.Name,
+                Title = report.DisplayName ?? report.Name ?? report.LayoutName,
                 Width = 800,
                 Height = 600,
                 Content = new TextBox

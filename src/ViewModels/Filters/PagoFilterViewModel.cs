@@ -191,7 +191,7 @@ namespace SybeNix.ViewModels.Filters
             TipoPrestamos = (await PrestamoEndPonit.TipoPrestamos()).Data;
             TipoPrestamos.Add(new TipoPrestamo() { Descripcion = "TODOS", Id = 0 });
             TipoPrestamos = TipoPrestamos.OrderBy(e => e.Id).ToList();
-            // Estados is cleared and refilled in place, so no PropertyChanged is raised for it;
+            // Estados is refilled and then replaced, so the bound combo is told of the new items;
             // Buscar tests for the fixed Ids 0, 1 and 2.
             Estados.Clear();
             Estados.Add(new Estado()
@@ -209,6 +209,7 @@ namespace SybeNix.ViewModels.Filters
                 Id = 2,
                 Descripcion = "DESACTIVADO"
             });
+            Estados = new List<Estado>(Estados);
         }
         #endregion
     }
