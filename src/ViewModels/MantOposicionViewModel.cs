@@ -245,6 +245,7 @@ namespace SybeNix.ViewModels
         {
             Persona = persona;
             Oposicion = new();
+            EntidadSelected = new();
             Oposiciones = new();
             PrestamosDisponibles = new();
             PrestamosAsociados = new();
