@@ -165,14 +165,12 @@ namespace Odin.Core.Entities
     {
         public int Id { get; set; }
         public string Descripcion { get; set; }
-        public override string ToString() => Descripcion;
     }
 
     public class TipoNotificacion
     {
         public int Id { get; set; }
         public string Descripcion { get; set; }
-        public override string ToString() => Descripcion;
     }
 
     public class Oposicion

@@ -1,6 +1,6 @@
 /*
  * Stand-in for the MaterialDesignThemes package, which no registry here serves: PackIcon, the
- * icon control ViewModelBase holds, as a plain control with its Kind.
+ * icon control ViewModelBase holds, as a plain control.
  */
 using System.Windows.Controls;
 
@@ -8,6 +8,5 @@ namespace MaterialDesignThemes.Wpf
 {
     public class PackIcon : Control
     {
-        public string Kind { get; set; }
     }
 }
