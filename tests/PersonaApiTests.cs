@@ -1,3 +1,4 @@
+using System.Text.Json;
 using Odin.Core.dto_s;
 using Odin.Core.Entities;
 using Odin.Core.Filters;
@@ -68,6 +69,19 @@ public class PersonaApiTests
         Assert.Empty((await personas.GetCuenta(cliente.Idpersona)).Data);
         var error = await Assert.ThrowsAsync<ApiException>(() => personas.DeleteCuenta(cuenta));
         Assert.Equal(404, (int)error.StatusCode);
+    }
+
+    [Fact]
+    public async Task DeleteAccount_WithNoneSelected_IsRefusedWithAValidationBody()
+    {
+        var personas = await Api.Personas();
+
+        var error = await Assert.ThrowsAsync<ApiException>(() => personas.DeleteCuenta(null));
+
+        Assert.Equal(400, (int)error.StatusCode);
+        // As App.xaml.cs reads it.
+        var validacion = JsonSerializer.Deserialize<Validation>(error.Content, new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
+        Assert.False(string.IsNullOrEmpty(validacion.Message));
     }
 
     [Fact]

@@ -17,7 +17,7 @@ public class PrestamoApiTests
     }
 
     [Fact]
-    public async Task CreateLoan_NumbersItByLetter_AndReadsItBackWithClientTypeAndSchedule()
+    public async Task CreateLoan_NumbersItAcrossLetters_AndReadsItBackWithClientTypeAndSchedule()
     {
         var prestamos = await Api.Prestamos();
         var cliente = await Api.NuevoCliente();
@@ -36,6 +36,36 @@ public class PrestamoApiTests
 
         var delCliente = (await prestamos.GetPrestamos(new PrestamoFilter { IdPersona = cliente.Idpersona.ToString(), Estado = "True" })).Data;
         Assert.Equal(2, delCliente.Count);
+    }
+
+    [Fact]
+    public async Task LoanPayments_AreFoundByTheLoanNumberAlone_WhateverTheLetter()
+    {
+        var prestamos = await Api.Prestamos();
+        var cliente = await Api.NuevoCliente();
+        var personal = (await prestamos.CreatePrestamo(Api.Prestamo(cliente, 1000m, 0.1m, 2, DateTime.Today))).Data;
+        var navideno = (await prestamos.CreatePrestamo(Api.Prestamo(cliente, 1000m, 0.1m, 2, DateTime.Today, idTipo: 3))).Data;
+        await prestamos.ProcesarPago(new PagoDto { EncPrestamo = personal, Pago = new Pago { Monto = 100m, IdTipoPago = 1 } });
+        await prestamos.ProcesarPago(new PagoDto { EncPrestamo = navideno, Pago = new Pago { Monto = 200m, IdTipoPago = 1 } });
+
+        Assert.Equal("D", navideno.Letra);
+        Assert.True(navideno.IdPrestamo > personal.IdPrestamo);
+        // As MantPagoViewModel.GetDatos asks for a loan's payments ("Ver pagos"): by its number.
+        var pagos = (await prestamos.GetPAgos(new PagoFilter { AplicarFiltro = true, IdPrestamo = navideno.IdPrestamo.ToString() })).Data;
+        Assert.Equal(200m, Assert.Single(pagos).Monto);
+    }
+
+    [Fact]
+    public async Task Pay_TheInstallmentShownToTheCent_SettlesIt()
+    {
+        var prestamos = await Api.Prestamos();
+        // 25,000 at 3% over 12: installments of 2,833.3333... as the program sends them.
+        var prestamo = (await prestamos.CreatePrestamo(Api.Prestamo(await Api.NuevoCliente(), 25000m, 0.03m, 12, DateTime.Today))).Data;
+
+        var respuesta = (await prestamos.ProcesarPago(new PagoDto { EncPrestamo = prestamo, Pago = new Pago { Monto = 2833.33m, IdTipoPago = 1 } })).Data;
+
+        Assert.True(respuesta.DetPrestamos[0].Pagada);
+        Assert.Equal(0m, respuesta.DetPrestamos[1].MontoPago);
     }
 
     [Fact]

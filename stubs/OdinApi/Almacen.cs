@@ -230,7 +230,7 @@ namespace OdinApi
             Datos.Prestamos.FirstOrDefault(p => p.IdPrestamo == idPrestamo && p.Letra == letra)
             ?? throw NoExiste("Préstamos", $"No existe el préstamo {letra}-{idPrestamo}.");
 
-        /// <summary>Stores a calculated loan under the next number of its letter.</summary>
+        /// <summary>Stores a calculated loan under the next number of all loans, whatever its letter.</summary>
         public EncPrestamo CrearPrestamo(EncPrestamo prestamo)
         {
             PersonaPorId(prestamo.IdPersona);
@@ -239,7 +239,7 @@ namespace OdinApi
             if (prestamo.MontoPrestamo <= 0 || prestamo.DetPrestamo == null || prestamo.DetPrestamo.Count == 0)
                 throw Invalido("Préstamos", "El préstamo no tiene monto o cuotas calculadas.");
             prestamo.Letra = tipo.Letra;
-            prestamo.IdPrestamo = Datos.Prestamos.Where(p => p.Letra == tipo.Letra).Select(p => p.IdPrestamo).DefaultIfEmpty().Max() + 1;
+            prestamo.IdPrestamo = Datos.Prestamos.Select(p => p.IdPrestamo).DefaultIfEmpty().Max() + 1;
             prestamo.Fecha ??= DateTime.UtcNow;
             prestamo.FechaConclusion = null;
             prestamo.Estado = true;
@@ -249,6 +249,8 @@ namespace OdinApi
             {
                 cuota.IdPrestamo = prestamo.IdPrestamo;
                 cuota.Letra = prestamo.Letra;
+                // Kept to the cent, as a money column keeps it, so paying the amount shown settles it.
+                cuota.Cuota = Math.Round(cuota.Cuota, 2, MidpointRounding.AwayFromZero);
                 cuota.MontoPago = 0;
                 cuota.Pagada = false;
                 cuota.FechaPago = null;

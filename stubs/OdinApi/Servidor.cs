@@ -26,6 +26,17 @@ namespace OdinApi
 
             var json = new JsonSerializerOptions(JsonSerializerDefaults.Web);
 
+            // A call with no body, or one that can't be read, is refused by ASP.NET with a bare 400:
+            // it gets the same body as every other refusal.
+            app.UseStatusCodePages(async contexto =>
+            {
+                if (contexto.HttpContext.Response.StatusCode == 400)
+                    await contexto.HttpContext.Response.WriteAsJsonAsync(new Validation
+                    {
+                        Title = "Datos incompletos", Message = "Debe seleccionar o completar los datos antes de continuar.", Details = ""
+                    });
+            });
+
             // Runs the call under the store's lock and writes its answer there too, so no other
             // call changes the data while it is written.
             IResult Responder(Func<object> accion, bool envuelto = true)
