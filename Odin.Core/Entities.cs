@@ -3,6 +3,7 @@
  * accounts, loans with their installments, payments, holds (oposiciones) and the legal people a
  * contract names. Their JSON form is what the API sends and receives.
  */
+using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 
 namespace Odin.Core.Entities
@@ -173,8 +174,12 @@ namespace Odin.Core.Entities
         public string Descripcion { get; set; }
     }
 
-    public class Oposicion
+    /// <summary>Tells the hold form of Dependencia's change: its Loaded handler seeds it after the form has bound it.</summary>
+    public class Oposicion : INotifyPropertyChanged
     {
+        private string _dependencia;
+        public event PropertyChangedEventHandler PropertyChanged;
+
         public int Id { get; set; }
         public int IdPersona { get; set; }
         [Range(1, int.MaxValue, ErrorMessage = "Debe seleccionar la entidad.")]
@@ -186,7 +191,16 @@ namespace Odin.Core.Entities
         public decimal? Valor { get; set; }
         [Required(ErrorMessage = "Debe indicar la fecha de la oposición.")]
         public DateTime? Fecha { get; set; }
-        public string Dependencia { get; set; }
+        public string Dependencia
+        {
+            get => _dependencia;
+            set
+            {
+                if (Equals(_dependencia, value)) return;
+                _dependencia = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Dependencia)));
+            }
+        }
         public bool Estado { get; set; }
         public string LevantamientoNo { get; set; }
         public decimal? LevantamientoMonto { get; set; }

@@ -51,7 +51,7 @@ namespace Odin.Core.Metodos
         /// <summary>An amount in words; cents follow as "con NN/100".</summary>
         public static string Convertir(this decimal monto)
         {
-            monto = Math.Abs(Math.Round(monto, 2));
+            monto = Math.Abs(Math.Round(monto, 2, MidpointRounding.AwayFromZero));
             long entero = (long)Math.Truncate(monto);
             int centavos = (int)((monto - entero) * 100);
             string texto = EnLetras(entero);
@@ -61,7 +61,7 @@ namespace Odin.Core.Metodos
         /// <summary>A date as a legal document writes it: "quince (15) días del mes de marzo del año dos mil veintiséis (2026)".</summary>
         public static string FechaEnLetras(this DateTime fecha)
         {
-            string dia = fecha.Day == 1 ? "un (1) día" : $"{EnLetras(fecha.Day)} ({fecha.Day}) días";
+            string dia = fecha.Day == 1 ? "un (1) día" : $"{Apocopar(EnLetras(fecha.Day))} ({fecha.Day}) días";
             return $"{dia} del mes de {Meses[fecha.Month - 1]} del año {EnLetras(fecha.Year)} ({fecha.Year})";
         }
 

@@ -23,6 +23,7 @@ public class MetodosGeneralesTests
     [InlineData("1000000", "un millón")]
     [InlineData("2500001", "dos millones quinientos mil uno")]
     [InlineData("10500.50", "diez mil quinientos con 50/100")]
+    [InlineData("1000.125", "mil con 13/100")]
     public void Convertir_WritesTheAmountInWords(string monto, string texto)
     {
         Assert.Equal(texto, decimal.Parse(monto, System.Globalization.CultureInfo.InvariantCulture).Convertir());
@@ -31,6 +32,8 @@ public class MetodosGeneralesTests
     [Theory]
     [InlineData(2026, 3, 15, "quince (15) días del mes de marzo del año dos mil veintiséis (2026)")]
     [InlineData(2031, 12, 1, "un (1) día del mes de diciembre del año dos mil treinta y uno (2031)")]
+    [InlineData(2026, 5, 21, "veintiún (21) días del mes de mayo del año dos mil veintiséis (2026)")]
+    [InlineData(2031, 1, 31, "treinta y un (31) días del mes de enero del año dos mil treinta y uno (2031)")]
     public void FechaEnLetras_WritesDayMonthAndYear(int anio, int mes, int dia, string texto)
     {
         Assert.Equal(texto, new DateTime(anio, mes, dia).FechaEnLetras());
