@@ -38,7 +38,7 @@ namespace Odin.Core.Filters
     public class CuotaACobrarFilter
     {
         public bool? ConOposicion { get; set; }
-        public bool EnAtraso { get; set; }
+        public bool? EnAtraso { get; set; }
         public int? IdTipoPrestamo { get; set; }
         public DateTime Fecha { get; set; }
     }

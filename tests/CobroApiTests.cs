@@ -28,6 +28,9 @@ public class CobroApiTests
         var delMes = (await prestamos.GetCuotasACobrar(new CuotaACobrarFilter { EnAtraso = false, Fecha = DateTime.Today, IdTipoPrestamo = 1 })).Data
             .Where(c => c.NombreCliente == cliente.NombreCompleto).ToList();
         Assert.Equal(3, Assert.Single(delMes).CuotaNo);
+        // "TODAS" in the collections report: overdue and this month's together.
+        Assert.Equal(new[] { 1, 2, 3 }, (await prestamos.GetCuotasACobrar(new CuotaACobrarFilter { EnAtraso = null, Fecha = DateTime.Today })).Data
+            .Where(c => c.NombreCliente == cliente.NombreCompleto).Select(c => c.CuotaNo));
         Assert.DoesNotContain((await prestamos.GetCuotasACobrar(new CuotaACobrarFilter { EnAtraso = true, Fecha = DateTime.Today, IdTipoPrestamo = 2 })).Data,
             c => c.NombreCliente == cliente.NombreCompleto);
 

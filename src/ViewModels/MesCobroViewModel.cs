@@ -145,11 +145,11 @@ namespace SybeNix.ViewModels
             CuotaACobrarFilter!.IdTipoPrestamo = TipoPrestamoSelected!.Id;
             // Opposition status is always cleared here, so this report never filters on it.
             CuotaACobrarFilter.ConOposicion = null;
-            // Index 1 ("SI") gives true and 2 ("NO") gives false. Index 3 ("TODAS") falls through
-            // to true as well, so it yields the same filter as 1.
+            // Index 1 ("SI") gives true, 2 ("NO") gives false and 3 ("TODAS") gives null, which
+            // takes both.
             CuotaACobrarFilter.EnAtraso
                 = (SeleccionGenerica!.Indice == 1 ? true
-                : (SeleccionGenerica.Indice == 2 ? false : true));
+                : (SeleccionGenerica.Indice == 2 ? false : null));
             // With no date picked, today's date at midnight is used; a picked date is passed as it
             // is.
             CuotaACobrarFilter.Fecha = !winInstance.txtFecha.SelectedDate.HasValue ? DateTime.Now.Date : winInstance.txtFecha.SelectedDate!.Value;

@@ -389,7 +389,8 @@ namespace OdinApi
 
         /// <summary>
         /// Unpaid installments of active loans: overdue ones (due before Fecha) or those due in
-        /// Fecha's month; ConOposicion and IdTipoPrestamo narrow when set.
+        /// Fecha's month, and both when EnAtraso is null; ConOposicion and IdTipoPrestamo narrow
+        /// when set.
         /// </summary>
         public List<CobroMesDto> CuotasACobrar(CuotaACobrarFilter filtro) =>
             (from prestamo in Datos.Prestamos
@@ -399,9 +400,8 @@ namespace OdinApi
              let persona = PersonaPorId(prestamo.IdPersona)
              from cuota in prestamo.DetPrestamo
              where !cuota.Pagada
-                   && (filtro.EnAtraso
-                       ? Dia(cuota.Fecha) < Dia(filtro.Fecha)
-                       : Dia(cuota.Fecha).Year == Dia(filtro.Fecha).Year && Dia(cuota.Fecha).Month == Dia(filtro.Fecha).Month)
+                   && (filtro.EnAtraso != false && Dia(cuota.Fecha) < Dia(filtro.Fecha)
+                       || filtro.EnAtraso != true && Dia(cuota.Fecha).Year == Dia(filtro.Fecha).Year && Dia(cuota.Fecha).Month == Dia(filtro.Fecha).Month)
              select new CobroMesDto
              {
                  PrestamoNo = $"{prestamo.Letra}-{prestamo.IdPrestamo}",
