@@ -2,7 +2,7 @@
  * Sets an application-wide es-DO culture with a day-first short date format and turns every
  * unhandled UI-thread exception into a message box instead of a crash. ExceptionOdin shows its
  * message as a warning, the content of a Refit ApiException is read as a Validation body, and
- * anything else gets a generic error text.
+ * anything else (an ApiException without such a body too) gets a generic error text.
  */
 using System;
 using System.Globalization;
@@ -41,9 +41,8 @@ namespace SybeNix
             {
                 MessageBox.Show(e.Exception.Message ?? "", "Advertencia", MessageBoxButton.OK, MessageBoxImage.Information);
             }
-            else if (tipo == typeof(ApiException))
+            else if (tipo == typeof(ApiException) && LeerValidacion(((ApiException)e.Exception).Content, opciones) is Validation validacion)
             {
-                Validation validacion = JsonSerializer.Deserialize<Validation>(((ApiException)e.Exception).Content, opciones);
                 MessageBox.Show(validacion.Message + " " + validacion.Details, validacion.Title, MessageBoxButton.OK, MessageBoxImage.Error);
             }
             else
@@ -53,6 +52,19 @@ namespace SybeNix
             }
             // Marking the exception as handled keeps the application running after the message.
             e.Handled = true;
+        }
+
+        /// <summary>The Validation body of a failed call, or null when the body is empty or not that JSON.</summary>
+        private static Validation LeerValidacion(string contenido, JsonSerializerOptions opciones)
+        {
+            try
+            {
+                return JsonSerializer.Deserialize<Validation>(contenido ?? "", opciones);
+            }
+            catch (JsonException)
+            {
+                return null;
+            }
         }
     }
 }

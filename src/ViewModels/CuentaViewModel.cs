@@ -185,6 +185,7 @@ public class CuentaViewModel : ViewModelBase
         else
         {
             CuentaBancos.Remove(CuentaSelected);
+            ClienteVM.Persona.CuentaBancos = CuentaBancos.ToList();
         }
     }
 

@@ -490,8 +490,8 @@ namespace SybeNix.ViewModels
                 };
 
                 var oResult = await PrestamoEndPoint.RegistrarGestionCobro(item);
-                // Any status other than "SUCCESS" leaves the form untouched and shows nothing, so
-                // the entered data is kept for another try.
+                // Any status other than "SUCCESS" shows the server's message and leaves the form
+                // untouched, so the entered data is kept for another try.
                 if (oResult.Status == "SUCCESS")
                 {
                     MessageBox.Show("Gestion de cobro registrada correctamente.", "Informacion", MessageBoxButton.OK, MessageBoxImage.Information);
@@ -500,6 +500,8 @@ namespace SybeNix.ViewModels
                     // the selected installment; LimpiarGestion does not touch the filters.
                     await LimpiarGestion();
                 }
+                else
+                    throw new Exception(oResult.Message ?? "No se pudo registrar la gestion de cobro.");
             }
             catch (Exception ex)
             {

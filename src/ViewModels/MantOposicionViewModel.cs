@@ -459,13 +459,18 @@ namespace SybeNix.ViewModels
 
         /// <summary>
         /// Lifts the selected hold after two confirmations: the lifting dialog, then a
-        /// Yes/No/Cancel prompt where only Yes proceeds. A hold already marked inactive is rejected
-        /// with ExceptionOdin.
+        /// Yes/No/Cancel prompt where only Yes proceeds. No hold selected, or one already marked
+        /// inactive, is rejected with ExceptionOdin.
         /// </summary>
         internal async Task Eliminar()
         {
             try
             {
+                if (OposicionSelected == null)
+                {
+                    throw new ExceptionOdin("Debe seleccionar una oposición.");
+                }
+
                 if (OposicionSelected.Estado == false)
                 {
                     throw new ExceptionOdin("El registro se encuentra desactivado.");
@@ -481,14 +486,18 @@ namespace SybeNix.ViewModels
                                       MessageBoxButton.YesNoCancel, MessageBoxImage.Question) == MessageBoxResult.Yes)
                     {
                         var result = await PersonaEndPoint.DeleteOposicion(OposicionSelected);
-                        // Data is read without a null check, so a response with no Data throws
-                        // here.
-                        if (result.Data.EstadoPeticion)
+                        // A response with no Data, or one that was not done, shows the server's
+                        // message.
+                        if (result.Data?.EstadoPeticion == true)
                         {
                             MessageBox.Show("Registro eliminado exitosamente.", "Información",
                                        MessageBoxButton.OK, MessageBoxImage.Information);
                             await GetDatosOposicion();
                             MantOpocicionInstance.txtDetalle.Focus();
+                        }
+                        else
+                        {
+                            throw new ExceptionOdin(result.Data?.Mensaje ?? result.Message ?? "No se pudo levantar la oposición.");
                         }
 
 

@@ -56,12 +56,13 @@ namespace SybeNix.ViewModels
         }
         #endregion Variables
         public ListMantPrestamoViewModel PrestamoVM { get; }
+        internal Task CargaPrestamo { get; }
         public MantPrestamoViewModel(ListMantPrestamoViewModel prestamoVM)
         {
-            // Fire-and-forget: the constructor returns before EncPrestamo is loaded, errors in
-            // this task go unobserved, and the property is set from a pool thread. Call
-            // GetCurrentPrestamo to await a load.
-            _ = Task.Run(async () =>
+            // The constructor returns before EncPrestamo is loaded, and the property is set from a
+            // pool thread. The window awaits CargaPrestamo once loaded, so an error reaches the
+            // user; call GetCurrentPrestamo to await a new load.
+            CargaPrestamo = Task.Run(async () =>
              {
                  // The id together with the letter identify the loan; the first match is used, and
                  // no match leaves EncPrestamo null.

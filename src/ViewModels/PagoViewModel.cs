@@ -3,6 +3,7 @@ using SybeNix.Utilities;
 using SybeNix.Views;
 using Odin.Core.Dtos;
 using Odin.Core.Entities;
+using Odin.Core.Exceptions;
 using Odin.Core.Filters;
 using Odin.Core.Global;
 using Odin.Core.Metodos;
@@ -23,6 +24,7 @@ namespace SybeNix.ViewModels
     {
         #region Properties
         public MantPrestamoViewModel MantPrestamoViewModel { get; }
+        readonly Task _cargaPrestamo;
         EncPrestamo? _encPrestamo;
         public EncPrestamo? EncPrestamo
         {
@@ -168,10 +170,10 @@ namespace SybeNix.ViewModels
             Pago = new();
             ProcesarPagoCmd = new AsyncCommand(ProcesarPago);
 
-            // Fire-and-forget: the constructor returns before this finishes, so EncPrestamo and
-            // Cuota are set later from a thread-pool thread. An exception thrown inside it goes to
-            // the discarded task and is not observed.
-            _ = Task.Run(async () =>
+            // The constructor returns before this finishes, so EncPrestamo and Cuota are set later
+            // from a thread-pool thread. GetDatos and ProcesarPago await the task, so its exception
+            // reaches the user and no payment is sent before the loan is loaded.
+            _cargaPrestamo = Task.Run(async () =>
             {
                 //Optiene datos mas frescos del préstamo
                 var response = await mantPrestamoViewModel.PrestamoVM.PrestamoEndPonit!
@@ -187,11 +189,14 @@ namespace SybeNix.ViewModels
                     throw new Exception("Error obteniendo préstamo");
                 }
 
-                // The next instalment due is the unpaid one with the lowest IdCuota. If all are
-                // paid, cuotaPorPagar is null and the next statement throws.
+                // The next instalment due is the unpaid one with the lowest IdCuota.
                 var cuotaPorPagar = EncPrestamo!.DetPrestamo!.Where(e => e.Pagada == false)
                     .OrderBy(e => e.IdCuota)
                     .FirstOrDefault();
+                if (cuotaPorPagar is null)
+                {
+                    throw new ExceptionOdin("Este préstamo no tiene cuotas pendientes.");
+                }
 
                 // On a partly paid instalment, the amount left is interest plus capital minus what
                 // was paid. For example, 500 + 1000 - 800 = 700. If nothing has been paid, the
@@ -213,6 +218,7 @@ namespace SybeNix.ViewModels
             try
             {
                 instancePagoView.btnPagar.IsEnabled = false;
+                await _cargaPrestamo;
 
                 // A null amount counts as 0 and is rejected together with negative amounts.
                 if (MetodosGenerales.Nvl(Pago!.Monto, 0) <= 0)
@@ -322,6 +328,7 @@ namespace SybeNix.ViewModels
         {
             var response = await MantPrestamoViewModel.PrestamoVM.PrestamoEndPonit!.GetTipoPago();
             TipoPagos = response.Data;
+            await _cargaPrestamo;
         }
     }
 

@@ -202,14 +202,14 @@ namespace SybeNix.ViewModels
 
         public async Task Filtrar()
         {
-            // An Id of 0 in any list means "any" and is sent as null, so that criterion is
-            // dropped. All four selections must be set, or a NullReferenceException is thrown.
+            // An Id of 0 in any list, or nothing chosen in it, means "any" and is sent as null, so
+            // that criterion is dropped.
             var filtro = new PersonaFilter
             {
-                LugarTrabajo = (LugarTrabajoSelected!.IdLugar == 0) ? null : LugarTrabajoSelected.IdLugar.ToString(),
-                Ocupacion = (OcupacionSelected!.IdOcupacion == 0) ? null : OcupacionSelected.IdOcupacion.ToString(),
-                Provincia = (ProvinciaSelected!.IdProvincia == 0) ? null : ProvinciaSelected.IdProvincia.ToString(),
-                ReferidoPor = (ReferenciaSelected!.IdReferencia == 0) ? null : ReferenciaSelected.IdReferencia.ToString(),
+                LugarTrabajo = ((LugarTrabajoSelected?.IdLugar ?? 0) == 0) ? null : LugarTrabajoSelected.IdLugar.ToString(),
+                Ocupacion = ((OcupacionSelected?.IdOcupacion ?? 0) == 0) ? null : OcupacionSelected.IdOcupacion.ToString(),
+                Provincia = ((ProvinciaSelected?.IdProvincia ?? 0) == 0) ? null : ProvinciaSelected.IdProvincia.ToString(),
+                ReferidoPor = ((ReferenciaSelected?.IdReferencia ?? 0) == 0) ? null : ReferenciaSelected.IdReferencia.ToString(),
                 Cedula = Cedula,
                 Nombres = Nombre,
                 AplicarFiltro = true

@@ -385,8 +385,8 @@ namespace SybeNix.ViewModels
         }
 
         /// <summary>
-        /// Resets the form after a save. It swaps in new loan and client objects, so anything still
-        /// reading the old schedule has to finish before this runs.
+        /// Resets the form after a save. It swaps in a new loan object and clears the client, so
+        /// anything still reading the old schedule has to finish before this runs.
         /// </summary>
         private void Cancel()
         {
@@ -397,7 +397,7 @@ namespace SybeNix.ViewModels
             TotalAPagar = default;
             MontoInteres = default;
             EncPrestamo = new EncPrestamo();
-            Persona = new Persona();
+            Persona = null;
         }
 
         /// <summary>
@@ -558,8 +558,8 @@ namespace SybeNix.ViewModels
 
         /// <summary>
         /// Builds a flat-interest schedule. Every instalment carries the same interest, equal to
-        /// the amount times the rate, plus an equal share of the capital. A rate, a term and a loan
-        /// type must already be selected.
+        /// the amount times the rate, plus an equal share of the capital. A term and a loan type
+        /// must already be selected; with no rate picked the rate is zero.
         /// </summary>
         public async Task ValidaPrestamo()
         {
@@ -569,7 +569,8 @@ namespace SybeNix.ViewModels
             if(Persona == null)
                 throw new ExceptionOdin("Debe de elegir un cliente.");
 
-            
+            if(TipoPrestamoSelected == null || PlazoSelected == null)
+                throw new ExceptionOdin("Debe de elegir el tipo de préstamo y el plazo.");
 
             // The old schedule is dropped first, so running the calculation again replaces it
             // instead of adding more rows.

@@ -37,18 +37,24 @@ namespace SybeNix.Views
         /// </summary>
         private void btnVer_Click(object sender, RoutedEventArgs e)
         {
+            if (Instance.EncPrestamoSelected is null)
+                throw new ExceptionOdin("Debe seleccionar un préstamo.");
             MantPrestamoView mantPrestamoView = new MantPrestamoView(Instance, true);
             mantPrestamoView.Show();
         }
 
         private void btnPagar_Click(object sender, RoutedEventArgs e)
         {
+            if (Instance.EncPrestamoSelected is null)
+                throw new ExceptionOdin("Debe seleccionar un préstamo.");
             MantPrestamoView mantPrestamoView = new MantPrestamoView(Instance, false);
             mantPrestamoView.Show();
         }
 
         private void btnAnular_Click(object sender, RoutedEventArgs e)
         {
+            if (Instance.EncPrestamoSelected is null)
+                throw new ExceptionOdin("Debe seleccionar un préstamo.");
             // Estado false marks a loan as already voided, so voiding it again is refused before
             // the form opens.
             if (!Instance.EncPrestamoSelected.Estado)

@@ -46,12 +46,13 @@ namespace SybeNix.Views
             this.Loaded += MantPrestamoView_Loaded;
         }
 
-        private void MantPrestamoView_Loaded(object sender, RoutedEventArgs e)
+        private async void MantPrestamoView_Loaded(object sender, RoutedEventArgs e)
         {
             if (EsConsulta)
             {
                 btnPagar.Visibility = Visibility.Hidden;
             }
+            await Instance.CargaPrestamo;
         }
 
         private void btnPagar_Click(object sender, RoutedEventArgs e)

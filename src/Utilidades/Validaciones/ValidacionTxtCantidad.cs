@@ -1,6 +1,6 @@
 /*
- * WPF binding rule that rejects empty or whitespace text and text that does not parse as a
- * decimal, returning Spanish error messages.
+ * WPF binding rule that rejects empty or whitespace text, a plain "0" as empty too, and text that
+ * does not parse as a decimal, returning Spanish error messages.
  */
 using System;
 using System.Globalization;
@@ -13,7 +13,7 @@ namespace SybeNix.Utilidades.Validaciones
         public override ValidationResult Validate(object value, CultureInfo cultureInfo)
         {
             string txt = (string)value;
-            if (string.IsNullOrWhiteSpace(txt) || txt.Equals(0))
+            if (string.IsNullOrWhiteSpace(txt) || txt.Equals("0"))
                 return new ValidationResult(false, "Este campo está vacío.");
 
             // Parses with the current culture, which App sets to es-DO.

@@ -128,8 +128,8 @@ namespace SybeNix.ViewModels.Filters
         }
 
         /// <summary>
-        /// The internal setter lets other code in this assembly supply the person; Limpiar sets it
-        /// to a blank Persona.
+        /// The internal setter lets other code in this assembly supply the person; Limpiar clears
+        /// it, so the next search does not restrict by person.
         /// </summary>
         private Persona _PersonaSelected;
 
@@ -164,7 +164,7 @@ namespace SybeNix.ViewModels.Filters
         public async Task Limpiar()
         {
             await GetDatos();
-            PersonaSelected = new Persona();
+            PersonaSelected = null;
             PagoFilter = new PagoFilter();
         }
 

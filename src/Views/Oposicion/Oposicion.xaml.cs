@@ -1,4 +1,5 @@
 using MahApps.Metro.Controls;
+using Odin.Core.Exceptions;
 using SybeNix.ViewModels;
 using System;
 using System.Collections.Generic;
@@ -48,14 +49,16 @@ namespace SybeNix.Views.Oposicion
             }
         }
         /// <summary>
-        /// Pastes of anything but text are cancelled. Text is accepted only if it is digits with at
-        /// most one dot, and it is checked on its own, not joined with the existing text.
+        /// Pastes of anything but text are cancelled. Text is accepted only if the box's text with
+        /// the paste in place of the selection is digits with at most one dot.
         /// </summary>
         private void TextBox_Pegado(object sender, DataObjectPastingEventArgs e)
         {
             if (e.DataObject.GetDataPresent(typeof(string)))
             {
-                string text = (string)e.DataObject.GetData(typeof(string));
+                var caja = (TextBox)sender;
+                string text = caja.Text.Remove(caja.SelectionStart, caja.SelectionLength)
+                    .Insert(caja.SelectionStart, (string)e.DataObject.GetData(typeof(string)));
                 if (!System.Text.RegularExpressions.Regex.IsMatch(text, @"^[0-9]*\.?[0-9]*$"))
                 {
                     e.CancelCommand();
@@ -113,6 +116,9 @@ namespace SybeNix.Views.Oposicion
                 Window = this,
             };
 
+            if (!decimal.TryParse(txtmonto.Text, out decimal monto))
+                throw new ExceptionOdin("Debe de digitar el monto.");
+
             // The cédula must have at least 11 characters. It is formatted as 3-7-1, so
             // "00112345678" becomes "001-1234567-8". Anything shorter throws.
             var parameters = new List<DevExpress.XtraReports.Parameters.Parameter>
@@ -130,8 +136,8 @@ namespace SybeNix.Views.Oposicion
                 new DevExpress.XtraReports.Parameters.Parameter() { Name = "AnoLetras", Value = Odin.Core.Metodos.MetodosGenerales.Convertir(DateTime.Now.Year) },
                 new DevExpress.XtraReports.Parameters.Parameter() { Name = "AnoNumero", Value = DateTime.Now.Year },
                 new DevExpress.XtraReports.Parameters.Parameter() { Name = "CooperativaDesc", Value = cooperativa },
-                new DevExpress.XtraReports.Parameters.Parameter() { Name = "MontoEnLetras", Value = Odin.Core.Metodos.MetodosGenerales.Convertir(Convert.ToDecimal(txtmonto.Text)) },
-                new DevExpress.XtraReports.Parameters.Parameter() { Name = "MontoEnNumeros", Value = Convert.ToDecimal(txtmonto.Text).ToString("N2") }
+                new DevExpress.XtraReports.Parameters.Parameter() { Name = "MontoEnLetras", Value = Odin.Core.Metodos.MetodosGenerales.Convertir(monto) },
+                new DevExpress.XtraReports.Parameters.Parameter() { Name = "MontoEnNumeros", Value = monto.ToString("N2") }
             };
 
             ImpresionReporte.MostrarReporte(settings, 1, parameters);

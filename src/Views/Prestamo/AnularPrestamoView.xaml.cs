@@ -63,8 +63,9 @@ public partial class AnularPrestamoView : MetroWindow
             var numeroPrestamo = await Instance.prestamoEndPonit.AnularPrestamo(Instance.EncPrestamo);
             if (numeroPrestamo.Status == "SUCCESS")
                 MessageBox.Show("Préstamo anulado con éxito.", "INFORMACION", MessageBoxButton.OK, MessageBoxImage.Information);
-            // The window closes whether or not Status is "SUCCESS"; the list is refreshed after
-            // closing.
+            else
+                throw new ExceptionOdin(numeroPrestamo.Message ?? "No se pudo anular el préstamo.");
+            // The window closes only after a "SUCCESS"; the list is refreshed after closing.
             Close();
             await Instance.RefrescarPantalla();
         }
@@ -76,6 +77,8 @@ public partial class AnularPrestamoView : MetroWindow
             var numeroPrestamo = await Instance.prestamoEndPonit.AnularPrestamo(Instance.EncPrestamo);
             if (numeroPrestamo.Status == "SUCCESS")
                 MessageBox.Show("Préstamo anulado con éxito.");
+            else
+                throw new ExceptionOdin(numeroPrestamo.Message ?? "No se pudo anular el préstamo.");
             Close();
             await Instance.RefrescarPantalla();
         }

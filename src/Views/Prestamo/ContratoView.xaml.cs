@@ -76,20 +76,19 @@ public partial class ContratoView : MetroWindow
 
     private void btnAgregarDeudor_Click(object sender, RoutedEventArgs e)
     {
-        // This opens row 3 to 0.2 star without updating CoDeudorVisibility. A later checkbox
-        // toggle will then see a non-Auto row and collapse it.
+        // This opens row 3 to 0.2 star without updating CoDeudorVisibility; the checkbox alone
+        // shows or hides the co-debtor panel.
         gridPagare.RowDefinitions[3].Height = new GridLength(0.2, GridUnitType.Star);
     }
 
     /// <summary>
-    /// Checked and Unchecked run identical code that flips row 3 between Auto and 0.2 star and
-    /// toggles the co-debtor panel to match. The row height, not the checkbox state, decides the
-    /// direction, so the panel stays in step only while nothing else resizes that row.
+    /// Checked and Unchecked run identical code that sets row 3 to 0.2 star and shows the
+    /// co-debtor panel while the checkbox is checked, or to Auto and hides it otherwise.
     /// </summary>
     private void checkCodeudor_Checked(object sender, RoutedEventArgs e)
     {
         var row = gridPagare.RowDefinitions[3];
-        if (row.Height == GridLength.Auto)
+        if (checkCodeudor.IsChecked == true)
         {
             row.Height = new GridLength(0.2, GridUnitType.Star);
             Instance.CoDeudorVisibility = Visibility.Visible;
@@ -104,7 +103,7 @@ public partial class ContratoView : MetroWindow
     private void checkCodeudor_Unchecked(object sender, RoutedEventArgs e)
     {
         var row = gridPagare.RowDefinitions[3];
-        if (row.Height == GridLength.Auto)
+        if (checkCodeudor.IsChecked == true)
         {
             row.Height = new GridLength(0.2, GridUnitType.Star);
             Instance.CoDeudorVisibility = Visibility.Visible;
@@ -158,8 +157,8 @@ public partial class ContratoView : MetroWindow
         inputParams.CedulaAcreedor = Instance.AcreedorSelected!.Cedula;
         inputParams.DirAcreedor = Instance.AcreedorSelected!.Direccion;
         inputParams.CoDeudor = checkCodeudor.IsChecked == true ? "S" : "N";
-        // This maps the displayed sex back to a one-letter code. Any text other than "FEMENINO",
-        // including a raw "F" copied from the client record in btnDeudor_Click, becomes "M".
+        // This maps the displayed sex back to a one-letter code. btnDeudor_Click copies the client
+        // record's "MASCULINO" or "FEMENINO"; any text other than "FEMENINO" becomes "M".
         inputParams.Sexo = (txtSexoDeudor.Text == "FEMENINO" ? "F" : "M");
 
         // With a co-debtor, every debtor field joins both people into one string for the report,

@@ -42,7 +42,7 @@ public partial class AgregarClienteView : MetroWindow
     /// </summary>
     private async void btnBuscarCliente_ClickAsync(object sender, RoutedEventArgs e)
     {
-        if (txtCedula.Text is null || txtDigitos.Text is null)
+        if (string.IsNullOrEmpty(txtCedula.Text) || string.IsNullOrEmpty(txtDigitos.Text))
         {
             txtCedula.Focus();
             throw new ExceptionOdin("Debe de completar todos los datos");
