@@ -77,14 +77,14 @@ namespace SybeNix
             xtraReport.RequestParameters = false;
             // Searches nested controls for a subreport named subreport1; data is attached to it
             // only when both the control and DataSourceSubReport exist.
-            var arr = xtraReport.FindControl("subreport1", true) as DevExpress.XtraReports.UI.XRSubreport;
-            if (settings.DataSourceSubReport != null && arr != null)
+            var subreporte = xtraReport.FindControl("subreport1", true) as XRSubreport;
+            if (settings.DataSourceSubReport != null && subreporte != null)
             {
                 XtraReport reportSub = new XtraReport
                 {
                     DataSource = settings.DataSourceSubReport
                 };
-                arr.ReportSource = reportSub;
+                subreporte.ReportSource = reportSub;
             }
 
             if (tipo == 1)

@@ -86,7 +86,7 @@ namespace SybeNix
         {
         }
 
-        private void BtnRegistroCliente_Click_1(object sender, RoutedEventArgs e)
+        private void BtnRegistro_Click(object sender, RoutedEventArgs e)
         {
             try
             {

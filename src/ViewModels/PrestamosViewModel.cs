@@ -152,18 +152,18 @@ namespace SybeNix.ViewModels
         private IAsyncCommand _validaPrestamoCommand;
 
         
-        public IAsyncCommand ValidaPrestamo2Command
+        public IAsyncCommand ValidarCuotaFijaCommand
         {
-            get => _validaPrestamo2Command;
+            get => _validarCuotaFijaCommand;
             set
             {
-                if (Equals(_validaPrestamo2Command, value)) return;
-                _validaPrestamo2Command = value;
-                OnPropertyChanged(nameof(ValidaPrestamo2Command));
+                if (Equals(_validarCuotaFijaCommand, value)) return;
+                _validarCuotaFijaCommand = value;
+                OnPropertyChanged(nameof(ValidarCuotaFijaCommand));
             }
         }
 
-        private IAsyncCommand _validaPrestamo2Command;
+        private IAsyncCommand _validarCuotaFijaCommand;
 
         
         public IAsyncCommand ConsultarClientesCommand
@@ -360,7 +360,7 @@ namespace SybeNix.ViewModels
             GetPlazos();
 
             ValidaPrestamoCommand = new AsyncCommand(ValidaPrestamo);
-            ValidaPrestamo2Command = new AsyncCommand(ValidaPrestamo2);
+            ValidarCuotaFijaCommand = new AsyncCommand(ValidarCuotaFija);
             ConsultarClientesCommand = new AsyncCommand(ConsultarClientes);
             SalvarPrestamoCommand = new AsyncCommand(SalvarPrestamo);
             TablaPrestamoCmd = new AsyncCommand(TablaPrestamo);
@@ -372,7 +372,7 @@ namespace SybeNix.ViewModels
         /// Defers to the registration window's own check of the rounded instalment; that window
         /// must already be open.
         /// </summary>
-        private async Task ValidaPrestamo2()
+        private async Task ValidarCuotaFija()
         {
             var window = MetodosWindow.GetWindowInstance<RegistroDePrestamos>();
             await window.ValidarCuotaFija();
@@ -434,7 +434,7 @@ namespace SybeNix.ViewModels
 
                         var window = MetodosWindow.GetWindowInstance<RegistroDePrestamos>();
 
-                        ImpresionReporte.SettingsReport model = new ImpresionReporte.SettingsReport()
+                        ImpresionReporte.SettingsReport settings = new ImpresionReporte.SettingsReport()
                         {
                             ReportPath = ".\\Reportes\\ReportePrestamo.repx",
                             DataSource = EncPrestamo.DetPrestamo,
@@ -472,7 +472,7 @@ namespace SybeNix.ViewModels
                             }
                         };
 
-                        ImpresionReporte.MostrarReporte(model, 1, parameters);
+                        ImpresionReporte.MostrarReporte(settings, 1, parameters);
 
                         // Runs only after the report call returns. The report's data source still
                         // points at the old DetPrestamo list, which is why the reset waits until
@@ -531,12 +531,10 @@ namespace SybeNix.ViewModels
         {
             decimal contador = 1.00M;
 
-            var i = 0;
             while(contador <= 100)
             {
                 Tasas.Add(contador.ToString());
                 contador = contador + 1.00M;
-                i++;
             }
         }
 
@@ -547,12 +545,10 @@ namespace SybeNix.ViewModels
         {
             int contador = 1;
 
-            var i = 0;
             while (contador <= 30)
             {
                 Plazos.Add(contador.ToString());
                 contador = contador + 1;
-                i++;
             }
         }
 
@@ -593,8 +589,7 @@ namespace SybeNix.ViewModels
                 // becomes 550 and the capital share stays the same.
                 if(IndCuotaFija == "S")
                 {
-                    var valor = CuotaFija - Cuota;
-                    calculo += valor;
+                    calculo += CuotaFija - Cuota;
                 }
                 // With 10000 over 10 instalments this is 1000 + 500 = 1500. A term of zero would
                 // divide by zero, but the term list starts at 1.
@@ -653,14 +648,14 @@ namespace SybeNix.ViewModels
                 Fecha = EncPrestamo.Fecha;
                 FechaConclusion = EncPrestamo.FechaConclusion;
 
-                var tipoPrestamosWindow = System.Windows.Application.Current.Windows
+                var registroDePrestamos = System.Windows.Application.Current.Windows
                     .OfType<RegistroDePrestamos>()
                     .FirstOrDefault();
 
                 // Focus moves away from the input fields so the updated totals show before the
                 // rounding question.
-                if (tipoPrestamosWindow != null)
-                    tipoPrestamosWindow.AgregarCliente.Focus();
+                if (registroDePrestamos != null)
+                    registroDePrestamos.AgregarCliente.Focus();
                 // The rounding offer only appears on a plain calculation. After a rounded run,
                 // IndCuotaFija stays "S" until something resets it.
                 if(IndCuotaFija == "N")

@@ -100,13 +100,13 @@ namespace SybeNix.Views
         /// </summary>
         private void Button_Click_1(object sender, RoutedEventArgs e)
         {
-            MantOpocicion modalClientePrBa = new(Instance.PersonaSelected)
+            MantOpocicion oposicionView = new(Instance.PersonaSelected)
             {
                 Owner = this,
             };
             // Focus is requested before Show, so it applies once the detail box becomes visible.
-            modalClientePrBa.txtDetalle.Focus();
-            modalClientePrBa.Show();
+            oposicionView.txtDetalle.Focus();
+            oposicionView.Show();
         }
     }
 }

@@ -28,13 +28,13 @@ namespace SybeNix.Views
         /// </summary>
         private void IrAPantallaPrincipal()
         {
-            MainWindow model = new()
+            MainWindow mainWindow = new()
             {
                 WindowState = System.Windows.WindowState.Maximized
             };
 
-            model.Show();
-            model.Activate();
+            mainWindow.Show();
+            mainWindow.Activate();
             this.Close();
         }
         #region Events

@@ -60,11 +60,11 @@ public partial class AnularPrestamoView : MetroWindow
             var result = MessageBox.Show("Este préstamo tiene pagos activos. Con la anulación se desactivarán los mismos. ¿Desea Continuar?", "Pregunta", MessageBoxButton.YesNo, MessageBoxImage.Warning);
             if (result != MessageBoxResult.Yes)
                 return;
-            var numeroPrestamo = await Instance.prestamoEndPonit.AnularPrestamo(Instance.EncPrestamo);
-            if (numeroPrestamo.Status == "SUCCESS")
+            var respuesta = await Instance.prestamoEndPonit.AnularPrestamo(Instance.EncPrestamo);
+            if (respuesta.Status == "SUCCESS")
                 MessageBox.Show("Préstamo anulado con éxito.", "INFORMACION", MessageBoxButton.OK, MessageBoxImage.Information);
             else
-                throw new ExceptionOdin(numeroPrestamo.Message ?? "No se pudo anular el préstamo.");
+                throw new ExceptionOdin(respuesta.Message ?? "No se pudo anular el préstamo.");
             // The window closes only after a "SUCCESS"; the list is refreshed after closing.
             Close();
             await Instance.RefrescarPantalla();
@@ -74,11 +74,11 @@ public partial class AnularPrestamoView : MetroWindow
             var result = MessageBox.Show("¿Desea proceder con la anulación del préstamo?", "Pregunta", MessageBoxButton.YesNo, MessageBoxImage.Warning);
             if (result != MessageBoxResult.Yes)
                 return;
-            var numeroPrestamo = await Instance.prestamoEndPonit.AnularPrestamo(Instance.EncPrestamo);
-            if (numeroPrestamo.Status == "SUCCESS")
+            var respuesta = await Instance.prestamoEndPonit.AnularPrestamo(Instance.EncPrestamo);
+            if (respuesta.Status == "SUCCESS")
                 MessageBox.Show("Préstamo anulado con éxito.");
             else
-                throw new ExceptionOdin(numeroPrestamo.Message ?? "No se pudo anular el préstamo.");
+                throw new ExceptionOdin(respuesta.Message ?? "No se pudo anular el préstamo.");
             Close();
             await Instance.RefrescarPantalla();
         }

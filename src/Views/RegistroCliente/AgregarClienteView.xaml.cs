@@ -60,13 +60,13 @@ public partial class AgregarClienteView : MetroWindow
                 DigitosCuenta = txtDigitos.Text
             };
 
-            MinerdDto prompPago = await personaEndPoint.GetInfoCliente(request);
+            MinerdDto datosMinerd = await personaEndPoint.GetInfoCliente(request);
 
             Persona persona = new()
             {
-                Nombres = prompPago.Nombre,
-                Apellidos = prompPago.Apellidos,
-                Cedula = prompPago.Cedula.Replace("-", ""),
+                Nombres = datosMinerd.Nombre,
+                Apellidos = datosMinerd.Apellidos,
+                Cedula = datosMinerd.Cedula.Replace("-", ""),
                 NoCuentaNomina = request.DigitosCuenta,
             };
             ClientesViewModel.Persona = persona;
