@@ -127,7 +127,7 @@ public class EntidadViewModel:ViewModelBase
     public async Task SeleccionarEntidad()
     {
         // Gets the open EntidadView window so it can be closed once a choice is made.
-        var window = (Window)MetodosWindow.GetWindowInstance<EntidadView>();
+        var window = MetodosWindow.GetWindowInstance<EntidadView>();
         // The institution is assigned before the window closes, so the caller sees the choice when
         // the dialog returns.
         MantOpsicionVm.EntidadSelected = EntidadSelected;

@@ -476,8 +476,6 @@ namespace SybeNix.ViewModels
                     throw new ExceptionOdin("El registro se encuentra desactivado.");
                 }
 
-                MetodosWindow.GetWindowInstance<MantOpocicion>();
-
                 LevantamientoOposicion confirmDialog = new(this);
 
                 if (confirmDialog.ShowDialog() == true)

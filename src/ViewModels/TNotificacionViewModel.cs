@@ -18,8 +18,6 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows;
 using Refit;
-using AsyncAwaitBestPractices.MVVM;
-using Odin.Core.Entities;
 
 
 
@@ -117,13 +115,13 @@ namespace SybeNix.ViewModels
         {
             // Finds the open TNotificacionView before the selection is handed over, so the same
             // window gets the result.
-            var Instance = MetodosWindow.GetWindowInstance<TNotificacionView>();
+            var window = MetodosWindow.GetWindowInstance<TNotificacionView>();
             MantOpsicionVm.TipoNotificacionSelected = NotificacionSelected;
             await Task.Delay(100);
             // A DialogResult of true is what the opener's ShowDialog returns, telling it that a
             // type was chosen.
-            Instance.DialogResult = true;
-            Instance.Close();
+            window.DialogResult = true;
+            window.Close();
         }
     }
 }

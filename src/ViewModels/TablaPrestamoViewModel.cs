@@ -62,11 +62,9 @@ namespace SybeNix.ViewModels
             // The sum is taken from the rows rather than the header, because ValidaPrestamo leaves
             // the header's MontoInteres at zero.
             TotalInteres = encPrestamo.DetPrestamo.Sum(e => e.MontoInteres);
-            var totalprest = encPrestamo.MontoPrestamo;
-            var totalInt = TotalInteres;
             // For 10000 lent with 5000 of interest, this gives 15000, the same as TotalAPagar on
             // the registration form.
-            TotalPrestamo = totalprest + totalInt;
+            TotalPrestamo = encPrestamo.MontoPrestamo + TotalInteres;
             // persona must not be null here; its name is read directly, with nothing in between to
             // catch a missing client.
             NombreCompleto = persona.Nombres + " " + persona.Apellidos;

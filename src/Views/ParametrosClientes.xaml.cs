@@ -32,10 +32,10 @@ namespace SybeNix.Views
         private async void ParametrosClientes_Loaded(object sender, RoutedEventArgs e)
         {
 
-            // 1) Carga todo
+            // Carga todo
             await Instance.GetDatos();
 
-            // 2) Define claves de presentación y selección
+            // Define claves de presentación y selección
 
             CmbReferidoPor.DisplayMemberPath = "NombreReferencia";
             // SelectedValue returns this property of the selected entry. DisplayMemberPath only
